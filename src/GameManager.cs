@@ -106,6 +106,7 @@ public class GameManager : MonoBehaviour {
             pedstrianOverFlow = false;
         }
         SmoothSingnalSwitch();
+        GameDuration();
 
         if (isAutoSignal && !isAutoSignalCall)
         {
