@@ -47,6 +47,13 @@ static class Game
     public static GameObject[] Tagged(string tag, string prefix) =>
         Engine.objects.Where(o => o.tag == tag && o.name.StartsWith(prefix) && o.activeInHierarchy).ToArray();
 
+    /// <summary>Turns two crossing lanes green until their vehicles crash.</summary>
+    public static void Crash()
+    {
+        Run("click Camera OnUpSignalClick", "click Camera OnLeftSignalClick");
+        Until(() => GameManager.isGameOver, 30);
+    }
+
     /// <summary>Runs frames until the condition holds, failing after the given game seconds.</summary>
     public static void Until(Func<bool> condition, float seconds = 120)
     {

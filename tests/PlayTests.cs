@@ -11,12 +11,6 @@ public class PlayTests
 {
     static int Tickets => PlayerPrefs.GetInt("Tickets", 1);
 
-    static void Crash()
-    {
-        Run("click Camera OnUpSignalClick", "click Camera OnLeftSignalClick");
-        Until(() => GameManager.isGameOver, 30);
-    }
-
     [Fact]
     public void Vehicles_spawn_drive_forward_and_queue_before_the_red_signal()
     {
