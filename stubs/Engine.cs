@@ -122,7 +122,7 @@ namespace UnityEngine
         }
 
         /// <summary>Sends a message to every enabled behaviour of an active object, as Unity does.</summary>
-        public static void Send(GameObject target, string message, params object[] args)
+        internal static void Send(GameObject target, string message, params object[] args)
         {
             foreach (MonoBehaviour b in target.components.OfType<MonoBehaviour>().ToList())
                 if (b.enabled) Send(b, message, args);

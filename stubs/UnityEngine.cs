@@ -388,6 +388,7 @@ namespace UnityEngine
     public class Animator : Behaviour
     {
         readonly Dictionary<string, string[]> clips = new Dictionary<string, string[]>();
+        int clipsStarted;
         public string[] openingClip = new string[0];
         public void AddClip(string parameter, bool value, params string[] events) => clips[parameter + value] = events;
 
@@ -396,11 +397,17 @@ namespace UnityEngine
             if (clips.TryGetValue(name + value, out string[] events)) Play(events);
         }
 
-        // The clip's events reach the object's behaviours at the next frame.
-        internal void Play(string[] events) => Engine.Later(() =>
+        // The clip's events reach the object's behaviours at the next frame, unless another clip has
+        // interrupted it by then.
+        internal void Play(string[] events)
         {
-            foreach (string e in events) Engine.Send(gameObject, e);
-        });
+            int clip = ++clipsStarted;
+            Engine.Later(() =>
+            {
+                if (clip == clipsStarted)
+                    foreach (string e in events) Engine.Send(gameObject, e);
+            });
+        }
     }
 }
 
