@@ -17,7 +17,7 @@ public static class Scenes
     public static readonly string[] Lanes = { "Up", "Left", "Right", "Bottom" };
     static readonly float[] Yaws = { 180, 90, 270, 0 };
     static readonly string[] Prefixes = { "CarUp", "CarLeft", "CarRyt", "CarDown" };
-    public const int FirstLaneLayer = 8;
+    const int FirstLaneLayer = 8;
 
     public static void Register()
     {
