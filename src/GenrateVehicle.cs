@@ -202,7 +202,8 @@ public class GenrateVehicle : MonoBehaviour {
                 {
                     if (!GameManager.isSoundOFF)
                     {
-                        AudioSource source = this.gameObject.AddComponent<AudioSource>();
+                        AudioSource source = this.gameObject.GetComponent<AudioSource>();
+                        if (source == null) source = this.gameObject.AddComponent<AudioSource>();
                         source.clip = tramClip;
                         source.volume = 0.3f;
                         source.Play();

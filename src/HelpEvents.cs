@@ -22,7 +22,8 @@ public class HelpEvents : MonoBehaviour {
     {
         if (!GameManager.isSoundOFF)
         {
-            AudioSource source = this.gameObject.AddComponent<AudioSource>();
+            AudioSource source = this.gameObject.GetComponent<AudioSource>();
+            if (source == null) source = this.gameObject.AddComponent<AudioSource>();
             source.clip = clip;
             source.Play();
         }

@@ -126,7 +126,7 @@ public class PlaySceneUIEvents : MonoBehaviour
 		GC.Collect ();
 		AudioSource[] gameObjs = FindObjectsOfType<AudioSource>() as AudioSource[];
 		foreach(AudioSource obj in gameObjs)
-			obj.Play();
+			obj.UnPause();
 		Time.timeScale = 2;
 		GameManager.isPause = false;
 		Animator animator=panel.GetComponent<Animator> ();

@@ -17,7 +17,8 @@ public class StoreUIEvents : MonoBehaviour {
 	public void OnButtonClick(AudioClip clip)
 	{
 		if (!GameManager.isSoundOFF) {
-			AudioSource source=gameObject.AddComponent<AudioSource>();
+			AudioSource source=gameObject.GetComponent<AudioSource>();
+			if (source == null) source = gameObject.AddComponent<AudioSource>();
 			source.clip=clip;
 			source.Play ();
 		}

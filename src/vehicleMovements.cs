@@ -54,6 +54,7 @@ public class vehicleMovements : MonoBehaviour
     }
 
     bool isSoundAttach;
+    bool isPassed;
     enum Direction
     {
         left,
@@ -103,8 +104,6 @@ public class vehicleMovements : MonoBehaviour
 
             if (!this.name.Contains("Tram") && !this.name.Contains("Bus") && !this.name.Contains("Truck"))
             {
-                // TakeTurn calls MoveForward again while a turning car is more than 7 units from
-                // its turn point. Such cars cover twice the distance per step until they reach it.
                 TakeTurn();
             }
         }
@@ -130,7 +129,7 @@ public class vehicleMovements : MonoBehaviour
             {
                 if (this.name.Contains("faster"))
                 {
-                    if (!GameManager.isSoundOFF)
+                    if (!GameManager.isSoundOFF && this.gameObject.GetComponent<AudioSource>().clip != tireSkidClip)
                     {
                         AudioSource audio = this.gameObject.GetComponent<AudioSource>();
                         audio.clip = tireSkidClip;
@@ -142,10 +141,6 @@ public class vehicleMovements : MonoBehaviour
                 // 1, so the car snaps to the turn point's rotation at once.
                 this.transform.rotation = Quaternion.Lerp(this.transform.rotation, rytTurnpoint.rotation, rotateSpeed * Time.deltaTime);
             }
-            else
-            {
-                MoveForward();
-            }
         }
         else if (direction == Direction.left)
         {
@@ -154,7 +149,7 @@ public class vehicleMovements : MonoBehaviour
                 this.transform.rotation = Quaternion.Lerp(this.transform.rotation, leftTurnPoint.rotation, rotateSpeed * Time.deltaTime);
                 if (this.name.Contains("faster"))
                 {
-                    if (!GameManager.isSoundOFF)
+                    if (!GameManager.isSoundOFF && this.gameObject.GetComponent<AudioSource>().clip != tireSkidClip)
                     {
                         AudioSource audio = this.gameObject.GetComponent<AudioSource>();
                         audio.clip = tireSkidClip;
@@ -162,10 +157,6 @@ public class vehicleMovements : MonoBehaviour
                         audio.Play();
                     }
                 }
-            }
-            else
-            {
-                MoveForward();
             }
         }
     }
@@ -311,10 +302,14 @@ public class vehicleMovements : MonoBehaviour
                 {
                     hitter = hit.transform.name;
 
-                    // This runs on every step and for every detector whose ray touches the
-                    // destructor.
+                    // A vehicle is counted once, at the first ray that touches the destructor.
                     if (hit.transform.name.Contains("Distructor"))
                     {
+                        if (isPassed)
+                        {
+                            continue;
+                        }
+                        isPassed = true;
                         if (!this.name.Contains("Tram"))
                         {
                             this.gameObject.GetComponent<vehicleMovements>().myparent.GetComponent<GenrateVehicle>().counter--;
@@ -346,8 +341,8 @@ public class vehicleMovements : MonoBehaviour
 
                             if (this.name.Contains("Truck"))
                             {
-                                // The stop sound plays at most once per vehicle, because
-                                // isSoundAttach is never cleared.
+                                // The stop sound plays once per stop: a clear way ahead
+                                // clears isSoundAttach.
                                 if (!GameManager.isSoundOFF && !isSoundAttach)
                                 {
                                     AudioSource audio = this.gameObject.GetComponent<AudioSource>();
@@ -371,14 +366,15 @@ public class vehicleMovements : MonoBehaviour
                 {
                     if (this.name.Contains("Truck"))
                     {
-                        // Play restarts the clip on every step while the way ahead is clear.
-                        if (!GameManager.isSoundOFF)
+                        // The run clip starts once the way ahead is clear and plays on while it stays clear.
+                        if (!GameManager.isSoundOFF && this.gameObject.GetComponent<AudioSource>().clip != truckRunClip)
                         {
                             AudioSource audio = this.gameObject.GetComponent<AudioSource>();
                             audio.clip = truckRunClip;
                             audio.volume = 0.4f;
                             audio.Play();
                         }
+                        isSoundAttach = false;
                     }
                     signal = false;
                 }

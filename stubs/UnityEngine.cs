@@ -358,9 +358,14 @@ namespace UnityEngine
         public float volume = 1;
         public bool loop;
         public bool isPlaying { get; private set; }
-        public void Play() => isPlaying = true;
-        public void Stop() => isPlaying = false;
-        public void Pause() => isPlaying = false;
+        bool paused;
+        float started;
+        /// <summary>Seconds of game time since Play; clips have no length here and play until stopped.</summary>
+        public float time => isPlaying ? Engine.time - started : 0;
+        public void Play() { isPlaying = true; paused = false; started = Engine.time; }
+        public void Stop() => isPlaying = paused = false;
+        public void Pause() { paused |= isPlaying; isPlaying = false; }
+        public void UnPause() { isPlaying |= paused; paused = false; }
     }
 
     public class Light : Behaviour

@@ -15,7 +15,12 @@ public class PlayTests
     public void Vehicles_spawn_drive_forward_and_queue_before_the_red_signal()
     {
         Open("Play");
-        Run("wait 50");
+        UnityEngine.Random.InitState(9);
+        Run("wait 8");
+        AudioSource truck = Tagged("car", "CarUpTruck")[0].GetComponent<AudioSource>();
+        Assert.Equal("truckrun", truck.clip.name);
+        Assert.True(truck.time > 1);
+        Run("wait 42");
         float[] up = Tagged("car", "CarUp").Select(v => v.transform.position.z).OrderBy(z => z).ToArray();
         float[] left = Tagged("car", "CarLeft").Select(v => -v.transform.position.x).OrderBy(x => x).ToArray();
         foreach (float[] queue in new[] { up, left })
@@ -37,7 +42,12 @@ public class PlayTests
         Assert.False(Active("SignalUp"));
         Assert.True(Active("TriggerUp"));
         Assert.True(Get<Signalbars>("SignalUp").IsSignal);
-        Run("wait 12");
+        for (int second = 0; second < 12; second++)
+        {
+            Vector3[] before = Tagged("car", "CarUp").Select(v => v.transform.position).ToArray();
+            Run("wait 1");
+            Assert.All(Tagged("car", "CarUp").Zip(before), v => Assert.True(Vector3.Distance(v.First.transform.position, v.Second) <= 9.01f));
+        }
         Vector3[] up = Tagged("car", "CarUp").Select(v => v.transform.position).ToArray();
         Assert.Contains(up, p => p.z < -6 && Math.Abs(p.x + 3) < 0.1f);
         Assert.Contains(up, p => p.x < -6 && Math.Abs(p.z - 3) < 0.5f || p.x > 6 && Math.Abs(p.z + 3) < 0.5f);
@@ -57,7 +67,7 @@ public class PlayTests
         Assert.InRange(float.Parse(Mesh("Time").text.Substring("Time :".Length)), 29.9f, 30.1f);
         Run("click Camera OnBottomSignalClick", "wait 15");
         Assert.True(GameManager.vehiclesPass >= 2);
-        Assert.True(GameManager.score > 0);
+        Assert.InRange(GameManager.score, 1, GameManager.vehiclesPass);
         Assert.Equal("Score :" + GameManager.score, Mesh("Score").text);
     }
 
@@ -298,7 +308,9 @@ public class PlayTests
     public void Pause_stops_game_time_and_sound_and_resume_brings_them_back()
     {
         Open("Play");
-        Run("wait 20", "click UI OnPauseClick");
+        Until(() => UnityEngine.Object.FindObjectsOfType<AudioSource>().Any(a => a.isPlaying), 120);
+        AudioSource[] playing = UnityEngine.Object.FindObjectsOfType<AudioSource>().Where(a => a.isPlaying).ToArray();
+        Run("click UI OnPauseClick");
         Assert.False(Active("PauseButton"));
         Assert.True(Active("PausePanel"));
         Assert.DoesNotContain(UnityEngine.Object.FindObjectsOfType<AudioSource>(), a => a.isPlaying);
@@ -309,7 +321,7 @@ public class PlayTests
         Assert.Equal(before, Tagged("car", "Car").Select(v => v.transform.position));
         Run("click UI OnResumeClick PausePanel");
         Assert.Equal(2, Time.timeScale);
-        Assert.All(UnityEngine.Object.FindObjectsOfType<AudioSource>(), a => Assert.True(a.isPlaying));
+        Assert.Equal(playing, UnityEngine.Object.FindObjectsOfType<AudioSource>().Where(a => a.isPlaying));
         Run("wait 0.1");
         Assert.False(Active("PausePanel"));
         Assert.True(Active("PauseButton"));
