@@ -307,13 +307,14 @@ public class PlayTests
     [Fact]
     public void Pause_stops_game_time_and_sound_and_resume_brings_them_back()
     {
+        AudioSource[] Playing() => UnityEngine.Object.FindObjectsOfType<AudioSource>().Where(a => a.isPlaying).ToArray();
         Open("Play");
-        Until(() => UnityEngine.Object.FindObjectsOfType<AudioSource>().Any(a => a.isPlaying), 120);
-        AudioSource[] playing = UnityEngine.Object.FindObjectsOfType<AudioSource>().Where(a => a.isPlaying).ToArray();
+        Until(() => Playing().Any(), 120);
+        AudioSource[] playing = Playing();
         Run("click UI OnPauseClick");
         Assert.False(Active("PauseButton"));
         Assert.True(Active("PausePanel"));
-        Assert.DoesNotContain(UnityEngine.Object.FindObjectsOfType<AudioSource>(), a => a.isPlaying);
+        Assert.Empty(Playing());
         Run("wait 0.1");
         Assert.Equal(0, Time.timeScale);
         Vector3[] before = Tagged("car", "Car").Select(v => v.transform.position).ToArray();
@@ -321,7 +322,7 @@ public class PlayTests
         Assert.Equal(before, Tagged("car", "Car").Select(v => v.transform.position));
         Run("click UI OnResumeClick PausePanel");
         Assert.Equal(2, Time.timeScale);
-        Assert.Equal(playing, UnityEngine.Object.FindObjectsOfType<AudioSource>().Where(a => a.isPlaying));
+        Assert.Equal(playing, Playing());
         Run("wait 0.1");
         Assert.False(Active("PausePanel"));
         Assert.True(Active("PauseButton"));
