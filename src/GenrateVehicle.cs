@@ -229,7 +229,7 @@ public class GenrateVehicle : MonoBehaviour {
         GameObject newVehicle;
         if (this.name.Contains("Tramgenrator"))
         {
-            newVehicle = Instantiate(prefab[0], pos.position, this.transform.rotation) as GameObject;
+            newVehicle = Instantiate(prefab[0], pos.position, this.transform.rotation);
             newVehicle.SetActive(true);
         }
         else
@@ -248,7 +248,7 @@ public class GenrateVehicle : MonoBehaviour {
                 }
                 int indexofPrefab = UnityEngine.Random.Range(1, maxlimit);
 
-                newVehicle = Instantiate(prefab[indexofPrefab], pos.position, this.transform.rotation) as GameObject;
+                newVehicle = Instantiate(prefab[indexofPrefab], pos.position, this.transform.rotation);
                 newVehicle.GetComponent<vehicleMovements>().myparent = this.gameObject;
                 counter++;
                 carOnlanes++;

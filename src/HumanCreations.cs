@@ -72,7 +72,7 @@ public class HumanCreations : MonoBehaviour {
     void CreateObject()
     {
 
-        GameObject newPedestrain = Instantiate(models[UnityEngine.Random.Range(0, 3)], this.transform.position, this.transform.rotation) as GameObject;
+        GameObject newPedestrain = Instantiate(models[UnityEngine.Random.Range(0, 3)], this.transform.position, this.transform.rotation);
         newPedestrain.GetComponent<HumanWalk>().SetTurningPoints(leftTurnPoint, rytTurnpoint);
 
         newPedestrain.GetComponent<HumanWalk>().SignalBar = signalBar;

@@ -108,7 +108,7 @@ public class PlaySceneUIEvents : MonoBehaviour
 
 	public void OnPauseClick()
 	{
-		AudioSource[] gameObjs = FindObjectsOfType<AudioSource>() as AudioSource[];
+		AudioSource[] gameObjs = FindObjectsOfType<AudioSource>();
 		foreach(AudioSource obj in gameObjs)
 			obj.Pause();
 		
@@ -124,7 +124,7 @@ public class PlaySceneUIEvents : MonoBehaviour
 
 
 		GC.Collect ();
-		AudioSource[] gameObjs = FindObjectsOfType<AudioSource>() as AudioSource[];
+		AudioSource[] gameObjs = FindObjectsOfType<AudioSource>();
 		foreach(AudioSource obj in gameObjs)
 			obj.UnPause();
 		Time.timeScale = 2;

@@ -33,7 +33,7 @@ public class StoreUIEvents : MonoBehaviour {
 			int tickets = PlayerPrefs.GetInt ("Tickets", 1);
 			tickets -= 50;
 			PlayerPrefs.SetInt ("Tickets", tickets);
-			GameObject obj=Instantiate(onePlus, pos.position, Quaternion.identity) as GameObject;
+			GameObject obj=Instantiate(onePlus, pos.position, Quaternion.identity);
 			Time.timeScale=2;
 			obj.transform.parent=pos;
 		}
@@ -50,7 +50,7 @@ public class StoreUIEvents : MonoBehaviour {
 			int tickets = PlayerPrefs.GetInt ("Tickets", 1);
 			tickets -= 150;
 			PlayerPrefs.SetInt ("Tickets", tickets);
-			GameObject obj=Instantiate(onePlus, pos.position, Quaternion.identity) as GameObject;
+			GameObject obj=Instantiate(onePlus, pos.position, Quaternion.identity);
 			Time.timeScale=2;
 			obj.transform.parent=pos;
 		}
@@ -67,7 +67,7 @@ public class StoreUIEvents : MonoBehaviour {
 			int tickets = PlayerPrefs.GetInt ("Tickets", 1);
 			tickets -= 80;
 			PlayerPrefs.SetInt ("Tickets", tickets);
-			GameObject obj=Instantiate(onePlus, pos.position, Quaternion.identity) as GameObject;
+			GameObject obj=Instantiate(onePlus, pos.position, Quaternion.identity);
 			Time.timeScale=2;
 			obj.transform.parent=pos;
 		}
@@ -84,7 +84,7 @@ public class StoreUIEvents : MonoBehaviour {
 			GameAnalytics.NewResourceEvent (GAResourceFlowType.GAResourceFlowTypeSource, "NoFrustration", 1, "IAP", "For 200 Tickets");
 			tickets -= 200;
 			PlayerPrefs.SetInt ("Tickets", tickets);
-			GameObject obj=Instantiate(onePlus, pos.position, Quaternion.identity) as GameObject;
+			GameObject obj=Instantiate(onePlus, pos.position, Quaternion.identity);
 			Time.timeScale=2;
 			obj.transform.parent=pos;
 		}
@@ -101,7 +101,7 @@ public class StoreUIEvents : MonoBehaviour {
 			int tickets = PlayerPrefs.GetInt ("Tickets", 1);
 			tickets -= 100;
 			PlayerPrefs.SetInt ("Tickets", tickets);
-			GameObject obj=Instantiate(onePlus, pos.position, Quaternion.identity) as GameObject;
+			GameObject obj=Instantiate(onePlus, pos.position, Quaternion.identity);
 			Time.timeScale=2;
 			obj.transform.parent=pos;
 		}
