@@ -187,11 +187,11 @@ public class GameManager : MonoBehaviour {
     private void ManagePedstrian()
     {
         int counter = 0;
-        foreach (var tram in pedestrainPoints)
+        foreach (var point in pedestrainPoints)
         {
-            pedestrainsvalus[counter] = tram.GetComponent<HumanCreations>().CurrentObjects;
+            pedestrainsvalus[counter] = point.GetComponent<HumanCreations>().CurrentObjects;
             counter++;
-            Debug.Log(tram.GetComponent<HumanCreations>().CurrentObjects);
+            Debug.Log(point.GetComponent<HumanCreations>().CurrentObjects);
         }
         int maxValue = ((pedestrainsvalus.Max()));
         counter = 0;
@@ -432,11 +432,11 @@ public class GameManager : MonoBehaviour {
         consumeAbelsTexts[4].text = ticketDoubleCounter.ToString();
         int counter = PlayerPrefs.GetInt("Tickets", 1);
 
-        int prfIndex = 0;
+        int spriteIndex = 0;
         foreach (var item in consumeables)
         {
-            item.sprite = consumeableSprites[prfIndex];
-            prfIndex += 2;
+            item.sprite = consumeableSprites[spriteIndex];
+            spriteIndex += 2;
         }
 
         if (frustrationCounter > 0)
@@ -469,9 +469,9 @@ public class GameManager : MonoBehaviour {
     void CalculateAutoSignals(){
         SetSignalOff();
         int counter = 0;
-        foreach (var vehicle in carGenraters)
+        foreach (var generator in carGenraters)
         {
-            FMvalus[counter] = vehicle.GetComponent<GenrateVehicle>().carOnlanes;
+            FMvalus[counter] = generator.GetComponent<GenrateVehicle>().carOnlanes;
             counter++;
         }
         AutoSignalSwitch();

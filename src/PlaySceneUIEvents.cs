@@ -108,9 +108,9 @@ public class PlaySceneUIEvents : MonoBehaviour
 
 	public void OnPauseClick()
 	{
-		AudioSource[] gameObjs = FindObjectsOfType<AudioSource>();
-		foreach(AudioSource obj in gameObjs)
-			obj.Pause();
+		AudioSource[] audioSources = FindObjectsOfType<AudioSource>();
+		foreach(AudioSource source in audioSources)
+			source.Pause();
 		
 		GameManager.isPause = true;
 			pauseButton.SetActive(false);
@@ -124,9 +124,9 @@ public class PlaySceneUIEvents : MonoBehaviour
 
 
 		GC.Collect ();
-		AudioSource[] gameObjs = FindObjectsOfType<AudioSource>();
-		foreach(AudioSource obj in gameObjs)
-			obj.UnPause();
+		AudioSource[] audioSources = FindObjectsOfType<AudioSource>();
+		foreach(AudioSource source in audioSources)
+			source.UnPause();
 		Time.timeScale = 2;
 		GameManager.isPause = false;
 		Animator animator=panel.GetComponent<Animator> ();

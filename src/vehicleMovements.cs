@@ -295,10 +295,10 @@ public class vehicleMovements : MonoBehaviour
             // vehicle may move.
             foreach (Transform point in frontDetector)
             {
-                Vector3 direction = point.TransformDirection(Vector3.forward);
+                Vector3 rayDirection = point.TransformDirection(Vector3.forward);
                 RaycastHit hit;
 
-                if (Physics.Raycast(point.position, direction, out hit, 5, layerMask))
+                if (Physics.Raycast(point.position, rayDirection, out hit, 5, layerMask))
                 {
                     hitter = hit.transform.name;
 
