@@ -74,7 +74,6 @@ public class GameManager : MonoBehaviour {
     bool isAutoSignalCall;
     bool isAudioPlay;
     bool pedstrianOverFlow;
-    int indesPed;
 
 	void Start () {
         isTram = false;
@@ -137,7 +136,7 @@ public class GameManager : MonoBehaviour {
                 Vector3 strength = new Vector3(0.003f, 0.003f, 0.0f);
                 try
                 {
-                    iTween.ShakeScale(txtTimerTriumph.transform.gameObject, strength, 0.1f);
+                    iTween.ShakeScale(txtTimerTriumph.gameObject, strength, 0.1f);
                 }
                 catch (Exception ex)
                 {
@@ -193,7 +192,7 @@ public class GameManager : MonoBehaviour {
             counter++;
             Debug.Log(point.GetComponent<HumanCreations>().CurrentObjects);
         }
-        int maxValue = ((pedestrainsvalus.Max()));
+        int maxValue = pedestrainsvalus.Max();
         counter = 0;
         foreach (var item in pedestrainsvalus)
         {
@@ -430,7 +429,6 @@ public class GameManager : MonoBehaviour {
         consumeAbelsTexts[2].text = autoSignalCounter.ToString();
         consumeAbelsTexts[3].text = frustrationCounter.ToString();
         consumeAbelsTexts[4].text = ticketDoubleCounter.ToString();
-        int counter = PlayerPrefs.GetInt("Tickets", 1);
 
         int spriteIndex = 0;
         foreach (var item in consumeables)
@@ -465,7 +463,6 @@ public class GameManager : MonoBehaviour {
     private GameObject[] carGenraters;
     [SerializeField]
     private int[] FMvalus;
-    int maxvalue;
     void CalculateAutoSignals(){
         SetSignalOff();
         int counter = 0;
@@ -487,10 +484,7 @@ public class GameManager : MonoBehaviour {
 
     private void AutoSignalSwitch()
     {
-       maxvalue = FMvalus.Max();
-        maxvalue=   Array.IndexOf(FMvalus, maxvalue);
-
-        switch (maxvalue)
+        switch (Array.IndexOf(FMvalus, FMvalus.Max()))
         {
             case 0:
                 OnUpSignalClick();

@@ -26,7 +26,6 @@ public class StoreUIEvents : MonoBehaviour {
 	public void OnPlusAutoSignalClick(Transform pos)
 	{
 		if (PlayerPrefs.GetInt ("Tickets", 1) >= 50) {
-			Time.timeScale=2;
 			GameManager.autoSignalCounter++;
 			GameAnalytics.NewResourceEvent (GAResourceFlowType.GAResourceFlowTypeSource, "AutoSignal", 1, "IAP", "For 50 Tickets");
 			PlayerPrefs.SetInt ("TotalAutoSignals", GameManager.autoSignalCounter);

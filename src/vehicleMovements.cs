@@ -212,7 +212,6 @@ public class vehicleMovements : MonoBehaviour
             else
             {
                 obj.GetComponent<vehicleMovements>().Speed = this.speed;
-                this.speed = this.speed;
             }
         }
         else if (this.name.Contains("CarDown") && obj.tag == "car")
@@ -225,7 +224,6 @@ public class vehicleMovements : MonoBehaviour
             else
             {
                 obj.GetComponent<vehicleMovements>().Speed = this.speed;
-                this.speed = this.speed;
             }
         }
         else if (this.name.Contains("CarRyt") && obj.tag == "car")
@@ -238,7 +236,6 @@ public class vehicleMovements : MonoBehaviour
             else
             {
                 obj.GetComponent<vehicleMovements>().Speed = this.speed;
-                this.speed = this.speed;
             }
         }
         else if (this.name.Contains("CarLeft") && obj.tag == "car")
@@ -251,7 +248,6 @@ public class vehicleMovements : MonoBehaviour
             else
             {
                 obj.GetComponent<vehicleMovements>().Speed = this.speed;
-                this.speed = this.speed;
             }
         }
        
@@ -312,7 +308,7 @@ public class vehicleMovements : MonoBehaviour
                         isPassed = true;
                         if (!this.name.Contains("Tram"))
                         {
-                            this.gameObject.GetComponent<vehicleMovements>().myparent.GetComponent<GenrateVehicle>().counter--;
+                            myparent.GetComponent<GenrateVehicle>().counter--;
                         }
 
                         GameManager.score++;
@@ -321,14 +317,11 @@ public class vehicleMovements : MonoBehaviour
                     {
                         if (this.name.Contains("faster") && hit.transform.name.Contains("Signal"))
                         {
-                            if (this.name.Contains("faster"))
-                            {
-                                // Lifting the signal 10 units moves it out of the ray's path.
-                                // Nothing shown lowers it again.
-                                Vector3 pos = hit.transform.position;
-                                pos.y += 10;
-                                hit.transform.position = pos;
-                            }
+                            // Lifting the signal 10 units moves it out of the ray's path.
+                            // Nothing shown lowers it again.
+                            Vector3 pos = hit.transform.position;
+                            pos.y += 10;
+                            hit.transform.position = pos;
                         }
                         else
                         {
