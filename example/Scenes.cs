@@ -131,7 +131,7 @@ public static class Scenes
         var generators = new GameObject[4];
         var points = new GameObject[4];
         var smiles = new GameObject[4];
-        for (int i = 0; i < 4; i++)
+        for (int i = 0; i < Lanes.Length; i++)
         {
             string lane = Lanes[i];
             GameObject road = Obj(lane, null, yaw: Yaws[i]);
@@ -146,7 +146,7 @@ public static class Scenes
             triggers[i].AddComponent<MakeSignalSmooth>();
             lights[i] = Add<Light>(Obj("Light" + lane, t, 6, 4, -10), "color", Color.red);
             buttons[i] = Img("Button" + lane, "red");
-            for (int j = 0; j < 4; j++)
+            for (int j = 0; j < Lanes.Length; j++)
                 if (j != i)
                 {
                     GameObject destructor = Obj("Distructor" + lane + Lanes[j], t, -3, 0.5f, -40);

@@ -31,7 +31,7 @@ public class PlaySceneUIEvents : MonoBehaviour
 	private Sprite back;
 	[SerializeField]	
 	private Image button;
-	//tabs stuffs
+	//tabs
 	[SerializeField]
 	private GameObject[] tabPanels;
 	[SerializeField]

@@ -72,20 +72,20 @@ public class StoreUIUpdates : MonoBehaviour {
 
 	void UpdateUI()
 	{
-		//wthon 2nd uppgrade purchaseded
+		//when the 2nd upgrade is purchased
 		if(PlayerPrefs.GetInt("Upgrade2",1)>1)
 		{
 			upgrades[0].GetComponent<Image>().sprite=upgradeImeges[0];
 			upgrades[0].transform.GetChild(1).gameObject.SetActive(false);
 			Debug.Log(upgrades[0].transform.GetChild(1).name);
 		}
-		//wthon 3rd uppgrade purchaseded
+		//when the 3rd upgrade is purchased
 		if(PlayerPrefs.GetInt("Upgrade3",1)>1)
 		{
 			upgrades[1].GetComponent<Image>().sprite=upgradeImeges[1];
 			upgrades[1].transform.GetChild(1).gameObject.SetActive(false);
 		}
-		//4rth
+		//when the 4th upgrade is purchased
 		if(PlayerPrefs.GetInt("Upgrade4",1)>1)
 		{
 			upgrades[2].GetComponent<Image>().sprite=upgradeImeges[2];
