@@ -39,7 +39,7 @@ static class Game
     public static bool Active(string name) => Host.Find(name).activeInHierarchy;
     public static string Text(string name) => Get<Text>(name).text;
     public static TextMesh Mesh(string name) => Get<TextMesh>(name);
-    public static int Saved(string key) => PlayerPrefs.GetInt(key, 1);
+    public static int Tickets => PlayerPrefs.GetInt("Tickets", 1);
     public static string Sprite(string name) => Get<Image>(name).sprite.name;
     public static Color LightColor(string lane) => Get<Light>("Light" + lane).color;
     public static GenrateVehicle Lane(string lane) => Get<GenrateVehicle>(lane);

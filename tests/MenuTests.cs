@@ -11,7 +11,7 @@ public class MenuTests
     {
         Open("MainMenu", ("Tickets", 200));
         Run("click Store OnPlusAutoSignalClick BuyAutoSignal", "click Store OnBuyNoPedestianClick BuyNoPedestrian");
-        Assert.Equal(0, PlayerPrefs.GetInt("Tickets", 1));
+        Assert.Equal(0, Tickets);
         Assert.Equal(1, PlayerPrefs.GetInt("TotalAutoSignals"));
         Assert.Equal(1, PlayerPrefs.GetInt("TotalNoPedestrian"));
         Assert.Equal("+1", Host.Find("BuyAutoSignal").transform.GetChild(0).GetComponent<Text>().text);
@@ -26,7 +26,7 @@ public class MenuTests
     {
         Open("MainMenu", ("Tickets", 6500));
         Run("click Store OnBuyUpgradeClick 1", "click Store OnBuyUpgradeClick 2", "click Store OnBuyUpgradeClick 3");
-        Assert.Equal(500, PlayerPrefs.GetInt("Tickets", 1));
+        Assert.Equal(500, Tickets);
         Assert.Equal("upgrade1_bought", Sprite("Upgrade1"));
         Assert.Equal("upgrade3", Sprite("Upgrade3"));
         Assert.True(Host.Find("Upgrade3Price").activeSelf);

@@ -9,8 +9,6 @@ using static Game;
 /// Left traffic drives east along z = -3 to its bar at x = -10.</summary>
 public class PlayTests
 {
-    static int Tickets => PlayerPrefs.GetInt("Tickets", 1);
-
     [Fact]
     public void Vehicles_spawn_drive_forward_and_queue_before_the_red_signal()
     {
